@@ -18,11 +18,14 @@ public class VitrineTests
     private static readonly string AwakeWithMoreShopItems = Awake();
     private static int shelves;
 
-    private static string Awake()
+    private static string Awake() =>
+        Logged(() => typeof(Plugin).GetMethod("Awake", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(new Plugin(), null));
+
+    private static string Logged(Action run)
     {
         StringWriter log = new StringWriter();
         Console.SetOut(log);
-        typeof(Plugin).GetMethod("Awake", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(new Plugin(), null);
+        run();
         return log.ToString();
     }
 
@@ -40,10 +43,8 @@ public class VitrineTests
         string prefabName = "Shelf " + ++shelves;
         MoreShopItems.GetType("MoreShopItems.Plugin").GetField("CustomItemShelf").SetValue(null, withPrefab ? new GameObject(prefabName) : null);
 
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        SpawnShelf.Invoke(null, null);
-        return (vitrine, GameObject.Find(prefabName + "(Clone)"), log.ToString());
+        string log = Logged(() => SpawnShelf.Invoke(null, null));
+        return (vitrine, GameObject.Find(prefabName + "(Clone)"), log);
     }
 
     [Fact]
