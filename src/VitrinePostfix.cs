@@ -65,6 +65,9 @@ namespace GlasVitrineRegal
                         catch { }
                     }
 
+                    if (shelf == null)
+                        continue;
+
                     vitrine.SetActive(false);
                     replaced++;
                     Plugin.Log.LogInfo("Replaced vitrine '" + targetName + "' with custom shelf.");

@@ -68,15 +68,20 @@ public class VitrineTests
     }
 
     [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void MultiplayerMasterSpawnsTheShelfAndOtherClientsOnlyHideTheVitrine(bool masterClient)
+    [InlineData(true, true)]
+    [InlineData(false, true)]
+    [InlineData(true, false)]
+    public void MultiplayerMasterSpawnsTheShelfAndOtherClientsOnlyHideTheVitrine(bool masterClient, bool spawnFound)
     {
+        FieldInfo spawnMethod = typeof(Plugin).GetField("SpawnMethod", BindingFlags.Static | BindingFlags.NonPublic);
+        object spawn = spawnMethod.GetValue(null);
+        spawnMethod.SetValue(null, spawnFound ? spawn : null);
         (GameObject vitrine, GameObject shelf, _) = BuildShop(inShop: true, withPrefab: true, multiplayer: true, masterClient: masterClient);
+        spawnMethod.SetValue(null, spawn);
 
-        Assert.False(vitrine.activeSelf);
-        Assert.Equal(masterClient, shelf != null);
-        if (masterClient)
+        Assert.Equal(masterClient && !spawnFound, vitrine.activeSelf);
+        Assert.Equal(masterClient && spawnFound, shelf != null);
+        if (shelf != null)
             Assert.Same(vitrine.transform.parent, shelf.transform.parent);
     }
 
