@@ -94,7 +94,7 @@ namespace GlasVitrineRegal
             Harmony harmony = new Harmony(GUID);
             MethodInfo postfix = typeof(VitrinePostfix).GetMethod("AfterSpawnShelf",
                 BindingFlags.Static | BindingFlags.Public);
-            harmony.Patch(spawnShelf, null, new HarmonyMethod(postfix), null, null);
+            harmony.Patch(spawnShelf, null, new HarmonyMethod(postfix));
             Log.LogInfo("Hooked MoreShopItems.ShopManagerPatch.SpawnShelf - vitrines will be replaced.");
         }
 
